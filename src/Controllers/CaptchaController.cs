@@ -1,0 +1,34 @@
+using PLCCWebAPI.Models;
+using PLCCWebAPI.Services;
+using Newtonsoft.Json;
+using System;
+using System.Reflection;
+using System.Web.Http;
+using System.Net.Http.Headers;
+
+namespace PLCCWebAPI.Controllers
+{
+    public class CaptchaController : ApiController
+    {
+
+        /// <summary>
+        /// Returns a new captcha and writes each one to the audit store.
+        /// </summary>
+        [HttpPost]
+        [Route("api/getCaptchadetails")]
+        public CaptchaModel Captcha()
+        {
+
+            string result = string.Empty;
+            DateTime Start = DateTime.Now;
+            CaptchaModel objRes = new CaptchaModel();
+            objRes = GenerateCaptcha.ProcessRequestNew();
+            result = JsonConvert.SerializeObject(objRes);
+            // Seconds is only the seconds part of the elapsed time, not the total: 65 s logs as
+            // "5". The full serialized captcha goes into the log.
+            ErrorLogging.LogAuditToCCDB("PLCC", MethodBase.GetCurrentMethod().Name, "result : " + result, Start, DateTime.Now, Convert.ToString((DateTime.Now - Start).Seconds), "");
+            return objRes;
+
+        }
+    }
+}

@@ -1,0 +1,13 @@
+using PLCCWebAPI.Models;
+using PLCCWebAPI.Services;
+using Newtonsoft.Json;
+using System.Web.Mvc;
+
+
+namespace PLCCWebAPI.Controllers
+{
+    public class HomeController : Controller
+    {
+       
+    }
+}

@@ -1,0 +1,60 @@
+using PLCCWebAPI.Models;
+using PLCCWebAPI.Services;
+using System;
+using System.Configuration;
+using System.Reflection;
+using System.Web.Http;
+
+namespace PLCCWebAPI.Controllers
+{
+    public class PLCCAuthController : ApiController
+    {
+        private DateTime Event_Start_Time = DateTime.Now;
+        private static readonly string key = ConfigurationManager.AppSettings["Key"].ToString();
+
+        [HttpPost]
+        [Route("api/getAuthLogDetails")]
+        public AuthLog getAuthLogDetails(AuthLog authLog)
+        {
+            var result = getAuthDetails(authLog);
+            return result;
+        }
+
+        private AuthLog getAuthDetails(AuthLog authLog)
+        {
+            try
+            {
+                authLog.mobileNo = authLog.mobileNo;
+                if (authLog.partyId == null || authLog.partyId == string.Empty)
+                {
+                    authLog.partyId = string.Empty;
+                }
+                else
+                {
+                    authLog.partyId = authLog.partyId;
+                }
+                if (authLog.dateOfBirth == null || authLog.dateOfBirth == string.Empty)
+                {
+                    authLog.dateOfBirth = null;
+                }
+                else
+                {
+                    authLog.dateOfBirth = authLog.dateOfBirth;
+                }
+
+                authLog.isActive = true;
+
+                authLog.password = AuthLogSerivce.getAutouniquepassword();
+                AuthLogSerivce.SaveAuthLog(authLog);
+                authLog = AuthLogSerivce.getAuthLogDetails(authLog.password);
+            }
+            catch (Exception ex)
+            {
+                ErrorLogging.LogErrorToCCDB(ex, "PLCC", MethodBase.GetCurrentMethod().Name, "PartyId: " + authLog.partyId, "E", authLog.userIP);
+                authLog.isResult = false;
+                authLog.resMsg = ex.Message.ToString();
+            }
+            return authLog;
+        }
+    }
+}
