@@ -86,7 +86,7 @@ namespace PLCCWebAPI.Controllers
 
                 key = Convert.ToString(ConfigurationManager.AppSettings["Key"]);
                 request = JsonConvert.SerializeObject(login);
-                login = LoginService.SendOTPNonObneVio(login);
+                login = LoginService.SendOTPNonKBank(login);
 
                 result = JsonConvert.SerializeObject(login);
             }
@@ -107,7 +107,7 @@ namespace PLCCWebAPI.Controllers
             {
                 key = login.key;
                 request = JsonConvert.SerializeObject(login);
-                login = LoginService.ValidateOTPNonObneVio(login);
+                login = LoginService.ValidateOTPNonKBank(login);
                 result = JsonConvert.SerializeObject(login);
             }
             catch (Exception ex)

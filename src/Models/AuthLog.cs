@@ -20,10 +20,7 @@ namespace PLCCWebAPI.Models
         public String loginId { get; set; }
         public String mobileNo { get; set; }
         public String dateOfBirth { get; set; }
-        /// <summary>
-        /// This property is static, so every AuthLog instance in the process shares one emailId.
-        /// </summary>
-        public static String emailId { get; set; }
+        public String emailId { get; set; }
         public String partyId { get; set; }
         public String password { get; set; }
         public String channelId { get; set; }
