@@ -38,7 +38,10 @@ namespace PLCCWebAPI.Services
                 using (OracleConnection conn = new OracleConnection(ConfigurationManager.ConnectionStrings["GalvetroORACLECC"].ConnectionString))
                 {
                     OracleCommand cmd = new OracleCommand(sql, conn);
-                    cmd.Parameters.AddRange(parameters);
+                    foreach (OracleParameter parameter in parameters)
+                    {
+                        cmd.Parameters.Add(parameter);
+                    }
                     conn.Open();
                     cmd.ExecuteNonQuery();
                 }

@@ -44,12 +44,28 @@ namespace Oracle.ManagedDataAccess.Client
         public int Size { get; set; }
     }
 
-    public class OracleParameterCollection : List<OracleParameter>
+    public class OracleParameterCollection : IEnumerable<OracleParameter>
     {
+        private readonly List<OracleParameter> parameters = new List<OracleParameter>();
+
+        public int Count { get { return parameters.Count; } }
+
+        public OracleParameter this[int index] { get { return parameters[index]; } }
+
         public OracleParameter this[string parameterName]
         {
-            get { return this.First(p => string.Equals(p.ParameterName, parameterName, StringComparison.OrdinalIgnoreCase)); }
+            get { return parameters.First(p => string.Equals(p.ParameterName, parameterName, StringComparison.OrdinalIgnoreCase)); }
         }
+
+        public OracleParameter Add(OracleParameter parameter)
+        {
+            parameters.Add(parameter);
+            return parameter;
+        }
+
+        public IEnumerator<OracleParameter> GetEnumerator() { return parameters.GetEnumerator(); }
+
+        IEnumerator IEnumerable.GetEnumerator() { return parameters.GetEnumerator(); }
     }
 
     public class OracleCommand : IDisposable
