@@ -31,7 +31,8 @@ mariadb -e "DROP DATABASE IF EXISTS plcc_cc; DROP DATABASE IF EXISTS plcc_bcif;
 mariadb plcc_cc < src/App_Data/PLCC.sql
 mariadb < stubs/bank.sql
 
-GATEWAY_OUTBOX="$RUN/outbox.txt" APISecreteKey=plcc-gateway-secret KFSXAPIKey=plcc-kfs-key \
+setting() { sed -n "s/.*key=\"$1\" value=\"\([^\"]*\)\".*/\1/p" src/Web.config; }
+GATEWAY_OUTBOX="$RUN/outbox.txt" APISecreteKey=$(setting APISecreteKey) KFSXAPIKey=$(setting KFSXAPIKey) \
   nohup dotnet "$RUN/gateway/Gateway.dll" --urls http://127.0.0.1:8090 > "$RUN/gateway.log" 2>&1 &
 echo $! >> "$RUN/pids"
 
