@@ -10,17 +10,16 @@ CREATE TABLE party_communication_info (
   pref_email_id  VARCHAR(100)
 );
 
--- LoginService compares date_of_birth with Oracle's DD-MON-RR text ('05-Mar-90'), which MariaDB can't
--- read as a DATE, so the birth date is kept in that text form.
 CREATE TABLE party_individual (
   party_id      VARCHAR(20) PRIMARY KEY,
-  date_of_birth VARCHAR(9)
+  date_of_birth DATE
 );
 
 INSERT INTO party_communication_info VALUES
   ('100001', '9876543210', 'asha.rao@example.com'),
-  ('100002', '9123456780', 'vikram.shah@example.com');
-INSERT INTO party_individual VALUES ('100001', '05-MAR-90'), ('100002', '17-AUG-85');
+  ('100002', '9123456780', 'vikram.shah@example.com'),
+  ('100003', '9988776655', 'meera.iyer@example.com');
+INSERT INTO party_individual VALUES ('100001', '1990-03-05'), ('100002', '1985-08-17'), ('100003', '1948-06-21');
 
 USE plcc_cc;
 
@@ -86,7 +85,8 @@ INSERT INTO CC_BANK_BRANCH VALUES
   ('ICIC0000104', 'ICICI Bank', 'Bandra Kurla Complex', 'ICICI Bank Towers, BKC', 'Mumbai'),
   ('UTIB0000004', 'Axis Bank', 'Koramangala', '80 Feet Road, Koramangala', 'Bengaluru');
 
-SET sql_mode = ORACLE;
+-- Strict, so that, as in Oracle, a number that can't be read raises an error.
+SET sql_mode = 'ORACLE,STRICT_ALL_TABLES';
 DELIMITER //
 
 -- Loan offer for a card. Cursors come back as result sets in this order: the party's cards, the offer
@@ -118,7 +118,7 @@ BEGIN
     P_ERROR_DESC := 'The credit card does not belong to the customer';
   ELSE
     SELECT CARD_NAME, LOAN_CATEGORY, TENURES, ANNUAL_ROI, PROCESSING_FEE_PCT, AVAIL_CREDIT_LMT,
-           COALESCE(CAST(NULLIF(TRIM(P_AMOUNT), '') AS DECIMAL(15,2)), OFFER_AMOUNT)
+           COALESCE(NULLIF(TRIM(P_AMOUNT), ''), OFFER_AMOUNT)
       INTO p_card_name, P_LOAN_CAT, P_TENURE_LIST, v_roi, v_fee_pct, v_limit, v_amount
       FROM CC_CARD WHERE PCN = P_CREDIT_CARD;
     v_tenure := CAST(NULLIF(TRIM(P_TENURE), '') AS UNSIGNED);

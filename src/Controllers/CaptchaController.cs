@@ -24,9 +24,8 @@ namespace PLCCWebAPI.Controllers
             CaptchaModel objRes = new CaptchaModel();
             objRes = GenerateCaptcha.ProcessRequestNew();
             result = JsonConvert.SerializeObject(objRes);
-            // Seconds is only the seconds part of the elapsed time, not the total: 65 s logs as
-            // "5". The full serialized captcha goes into the log.
-            ErrorLogging.LogAuditToCCDB("PLCC", MethodBase.GetCurrentMethod().Name, "result : " + result, Start, DateTime.Now, Convert.ToString((DateTime.Now - Start).Seconds), "");
+            // The full serialized captcha goes into the log.
+            ErrorLogging.LogAuditToCCDB("PLCC", MethodBase.GetCurrentMethod().Name, "result : " + result, Start, DateTime.Now, Convert.ToString((DateTime.Now - Start).TotalSeconds), "");
             return objRes;
 
         }

@@ -32,7 +32,7 @@ namespace PLCCWebAPI.Controllers
             strErrMsg = JsonConvert.SerializeObject(objRetVal);
 
             ErrorLogging.LogAuditToCCDB("PLCC", MethodBase.GetCurrentMethod().Name, "Response: " + strErrMsg,
-                               Event_Start_Time, DateTime.Now, Convert.ToString((DateTime.Now - Event_Start_Time).Seconds), strIP);
+                               Event_Start_Time, DateTime.Now, Convert.ToString((DateTime.Now - Event_Start_Time).TotalSeconds), strIP);
             return objRetVal;
         }
 
@@ -65,7 +65,7 @@ namespace PLCCWebAPI.Controllers
             strResult = JsonConvert.SerializeObject(model);
 
             ErrorLogging.LogAuditToCCDB("PLCC", MethodBase.GetCurrentMethod().Name, "IsValid: " + bVal.ToString() + ", Response: " + strResult + ", status:" + strErrMsg,
-                               Event_Start_Time, DateTime.Now, Convert.ToString((DateTime.Now - Event_Start_Time).Seconds), strIP);
+                               Event_Start_Time, DateTime.Now, Convert.ToString((DateTime.Now - Event_Start_Time).TotalSeconds), strIP);
             return model;
         }
 
@@ -136,7 +136,7 @@ namespace PLCCWebAPI.Controllers
             string loanamount = "";
 
             ErrorLogging.LogAuditToCCDB("PLCC", MethodBase.GetCurrentMethod().Name, "PartyId: " + partyId + " Cardnumber : " + Cardnumber,
-                               Event_Start_Time, DateTime.Now, Convert.ToString((DateTime.Now - Event_Start_Time).Seconds), Ip);
+                               Event_Start_Time, DateTime.Now, Convert.ToString((DateTime.Now - Event_Start_Time).TotalSeconds), Ip);
 
 
             OracleConnection con = new OracleConnection(System.Configuration.ConfigurationManager.ConnectionStrings["GalvetroORACLECC"].ConnectionString);
@@ -175,7 +175,7 @@ namespace PLCCWebAPI.Controllers
 
                 OracleParameter oParamTenure = new OracleParameter("P_TENURE", OracleDbType.Varchar2);
                 oParamTenure.Direction = ParameterDirection.Input;
-                if ((Tenure != null) || (Tenure != ""))
+                if ((Tenure != null) && (Tenure != ""))
                     oParamTenure.Value = Tenure;
                 else
                     oParamTenure.Value = DBNull.Value;
@@ -184,7 +184,7 @@ namespace PLCCWebAPI.Controllers
 
                 OracleParameter oParamAmount = new OracleParameter("P_AMOUNT", OracleDbType.Varchar2);
                 oParamAmount.Direction = ParameterDirection.Input;
-                if ((Amount != null) || (Amount != ""))
+                if ((Amount != null) && (Amount != ""))
                     oParamAmount.Value = Amount;
                 else
                     oParamAmount.Value = DBNull.Value;
@@ -414,6 +414,7 @@ namespace PLCCWebAPI.Controllers
                 cmd.Dispose();
 
                 ErrorLogging.LogErrorToCCDB(ex, "PLCC", MethodBase.GetCurrentMethod().Name, "PartyId: " + partyId, "E", Ip);
+                throw;
             }
             finally
             {
@@ -477,7 +478,7 @@ namespace PLCCWebAPI.Controllers
                 //Add input parameters
                 OracleParameter oParamCRN = new OracleParameter("P_CRN", OracleDbType.Varchar2);
                 oParamCRN.Direction = ParameterDirection.Input;
-                if ((model.PartyId != null) || (model.PartyId != ""))
+                if ((model.PartyId != null) && (model.PartyId != ""))
                     oParamCRN.Value = model.PartyId;
                 else
                     oParamCRN.Value = DBNull.Value;
@@ -492,7 +493,7 @@ namespace PLCCWebAPI.Controllers
 
                 OracleParameter oParamCredit_Card = new OracleParameter("P_CREDIT_CARD", OracleDbType.Varchar2);
                 oParamCredit_Card.Direction = ParameterDirection.Input;
-                if ((model.Cardnumber != null) || (model.Cardnumber != ""))
+                if ((model.Cardnumber != null) && (model.Cardnumber != ""))
                     oParamCredit_Card.Value = model.Cardnumber;
                 else
                     oParamCredit_Card.Value = DBNull.Value;
@@ -501,7 +502,7 @@ namespace PLCCWebAPI.Controllers
 
                 OracleParameter oParamAccount = new OracleParameter("P_ACCOUNT", OracleDbType.Varchar2);
                 oParamAccount.Direction = ParameterDirection.Input;
-                if ((model.Account != null) || (model.Account != ""))
+                if ((model.Account != null) && (model.Account != ""))
                     oParamAccount.Value = model.Account;
                 else
                     oParamAccount.Value = DBNull.Value;
@@ -510,7 +511,7 @@ namespace PLCCWebAPI.Controllers
 
                 OracleParameter oParamIFSC_Code = new OracleParameter("P_IFSC_CODE", OracleDbType.Varchar2);
                 oParamIFSC_Code.Direction = ParameterDirection.Input;
-                if ((model.IFSCcode != null) || (model.IFSCcode != ""))
+                if ((model.IFSCcode != null) && (model.IFSCcode != ""))
                     oParamIFSC_Code.Value = model.IFSCcode;
                 else
                     oParamIFSC_Code.Value = DBNull.Value;
@@ -519,7 +520,7 @@ namespace PLCCWebAPI.Controllers
 
                 OracleParameter oParamBank_Name = new OracleParameter("P_BANK_NAME", OracleDbType.Varchar2);
                 oParamBank_Name.Direction = ParameterDirection.Input;
-                if ((model.Bankname != null) || (model.Bankname != ""))
+                if ((model.Bankname != null) && (model.Bankname != ""))
                     oParamBank_Name.Value = model.Bankname;
                 else
                     oParamBank_Name.Value = DBNull.Value;
@@ -528,7 +529,7 @@ namespace PLCCWebAPI.Controllers
 
                 OracleParameter oParamLoan_Amount_Req = new OracleParameter("P_LOAN_AMOUNT_REQ", OracleDbType.Varchar2);
                 oParamLoan_Amount_Req.Direction = ParameterDirection.Input;
-                if ((model.LoanamountReq != null) || (model.LoanamountReq != ""))
+                if ((model.LoanamountReq != null) && (model.LoanamountReq != ""))
                     oParamLoan_Amount_Req.Value = model.LoanamountReq;
                 else
                     oParamLoan_Amount_Req.Value = DBNull.Value;
@@ -537,7 +538,7 @@ namespace PLCCWebAPI.Controllers
 
                 OracleParameter oParamTenure = new OracleParameter("P_TENURE", OracleDbType.Varchar2);
                 oParamTenure.Direction = ParameterDirection.Input;
-                if ((model.Tenure != null) || (model.Tenure != ""))
+                if ((model.Tenure != null) && (model.Tenure != ""))
                     oParamTenure.Value = model.Tenure;
                 else
                     oParamTenure.Value = DBNull.Value;
@@ -546,7 +547,7 @@ namespace PLCCWebAPI.Controllers
 
                 OracleParameter oParamInterest = new OracleParameter("P_INTEREST", OracleDbType.Varchar2);
                 oParamInterest.Direction = ParameterDirection.Input;
-                if ((model.Interest != null) || (model.Interest != ""))
+                if ((model.Interest != null) && (model.Interest != ""))
                     oParamInterest.Value = model.Interest;
                 else
                     oParamInterest.Value = DBNull.Value;
@@ -555,7 +556,7 @@ namespace PLCCWebAPI.Controllers
 
                 OracleParameter oParamProcessing_Fee = new OracleParameter("P_PROCESSING_FEE", OracleDbType.Varchar2);
                 oParamProcessing_Fee.Direction = ParameterDirection.Input;
-                if ((model.ProcessingFee != null) || (model.ProcessingFee != ""))
+                if ((model.ProcessingFee != null) && (model.ProcessingFee != ""))
                     oParamProcessing_Fee.Value = model.ProcessingFee;
                 else
                     oParamProcessing_Fee.Value = DBNull.Value;
@@ -564,7 +565,7 @@ namespace PLCCWebAPI.Controllers
 
                 OracleParameter oParamEMI = new OracleParameter("P_EMI", OracleDbType.Varchar2);
                 oParamEMI.Direction = ParameterDirection.Input;
-                if ((model.EMI != null) || (model.EMI != ""))
+                if ((model.EMI != null) && (model.EMI != ""))
                     oParamEMI.Value = model.EMI;
                 else
                     oParamEMI.Value = DBNull.Value;
@@ -573,7 +574,7 @@ namespace PLCCWebAPI.Controllers
 
                 OracleParameter oParamTnC_Flage = new OracleParameter("P_TNC_FLAG", OracleDbType.Varchar2);
                 oParamTnC_Flage.Direction = ParameterDirection.Input;
-                if ((model.TnCFlag != null) || (model.TnCFlag != ""))
+                if ((model.TnCFlag != null) && (model.TnCFlag != ""))
                     oParamTnC_Flage.Value = model.TnCFlag;
                 else
                     oParamTnC_Flage.Value = DBNull.Value;
@@ -582,7 +583,7 @@ namespace PLCCWebAPI.Controllers
 
                 OracleParameter oParamIP_Address = new OracleParameter("P_IP_ADDRESS", OracleDbType.Varchar2);
                 oParamIP_Address.Direction = ParameterDirection.Input;
-                if ((Ip != null) || (Ip != ""))
+                if ((Ip != null) && (Ip != ""))
                     oParamIP_Address.Value = Ip;
                 else
                     oParamIP_Address.Value = DBNull.Value;
@@ -654,7 +655,7 @@ namespace PLCCWebAPI.Controllers
 
                 OracleParameter oParaIFSC_Cd = new OracleParameter("P_ifsc_cd", OracleDbType.Varchar2);
                 oParaIFSC_Cd.Direction = ParameterDirection.Input;
-                if ((strIFSCcode != null) || (strIFSCcode != ""))
+                if ((strIFSCcode != null) && (strIFSCcode != ""))
                     oParaIFSC_Cd.Value = strIFSCcode;
                 else
                     oParaIFSC_Cd.Value = DBNull.Value;
@@ -700,6 +701,7 @@ namespace PLCCWebAPI.Controllers
                 con.Dispose();
                 cmd.Dispose();
                 ErrorLogging.LogErrorToCCDB(ex, "PLCC", MethodBase.GetCurrentMethod().Name, "IFSCcode: " + strIFSCcode, "E", Ip);
+                throw;
             }
             finally
             {
@@ -726,7 +728,7 @@ namespace PLCCWebAPI.Controllers
                 result = JsonConvert.SerializeObject(res);                
 
                 ErrorLogging.LogAuditToCCDB("PLCC", MethodBase.GetCurrentMethod().Name, "Response: " + result,
-                             Event_Start_Time, DateTime.Now, Convert.ToString((DateTime.Now - Event_Start_Time).Seconds), model.ip);
+                             Event_Start_Time, DateTime.Now, Convert.ToString((DateTime.Now - Event_Start_Time).TotalSeconds), model.ip);
             }
             catch (Exception Ex)
             {

@@ -39,6 +39,8 @@ namespace PLCCWebAPI.Controllers
             catch (Exception ex)
             {
                 ErrorLogging.LogErrorToCCDB(ex, "PLCC", MethodBase.GetCurrentMethod().Name, "Request: " + request + "result : " + result, "E", login.userIP);
+                login.errorFlag = "Y";
+                login.errorDesc = Constant.TechnicalError;
             }
             return login;
         }
@@ -93,6 +95,8 @@ namespace PLCCWebAPI.Controllers
             catch (Exception ex)
             {
                 ErrorLogging.LogErrorToCCDB(ex, "PLCC", MethodBase.GetCurrentMethod().Name, "Request: " + request + "result : " + result, "E", login.userIP);
+                login.errorFlag = "Y";
+                login.errorDesc = Constant.TechnicalError;
             }
             return login;
         }

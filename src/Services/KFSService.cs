@@ -83,41 +83,44 @@ namespace PLCCWebAPI.Services
                 // The length is the UTF-8 byte count rather than the character count, so a
                 // non-ASCII value still matches the body that is sent.
                 httpWebRequest.ContentLength = data.Length;
-                var stream = httpWebRequest.GetRequestStream();
-                stream.Write(data, 0, data.Length);
+                using (var stream = httpWebRequest.GetRequestStream())
+                {
+                    stream.Write(data, 0, data.Length);
+                }
 
                 // A non-success HTTP status throws here, so the catch block runs and no pdfInfo is
                 // set.
-                var httpResponse = httpWebRequest.GetResponse();
-                var streamHttp = httpResponse.GetResponseStream();
-                using (StreamReader reader = new StreamReader(httpResponse.GetResponseStream()))
+                using (var httpResponse = httpWebRequest.GetResponse())
                 {
-                    using (var memoryStream = new MemoryStream())
+                    var streamHttp = httpResponse.GetResponseStream();
+                    using (StreamReader reader = new StreamReader(httpResponse.GetResponseStream()))
                     {
-                        // The body is copied as raw bytes, not read as text, because the PDF is
-                        // binary and base64 keeps it intact.
-                        streamHttp.CopyTo(memoryStream);
-                        var pdfBytes = memoryStream.ToArray();
-
-                        response.pdfInfo = Convert.ToBase64String(pdfBytes);
-                        // Convert.ToBase64String never returns null, so this branch always runs
-                        // once the copy finishes; an empty body gives "" with flag "N".
-                        if (response.pdfInfo != null)
+                        using (var memoryStream = new MemoryStream())
                         {
-                            response.errorFlag = "N";
-                        }
-                    }                       
+                            // The body is copied as raw bytes, not read as text, because the PDF is
+                            // binary and base64 keeps it intact.
+                            streamHttp.CopyTo(memoryStream);
+                            var pdfBytes = memoryStream.ToArray();
 
+                            response.pdfInfo = Convert.ToBase64String(pdfBytes);
+                            // Convert.ToBase64String never returns null, so this branch always runs
+                            // once the copy finishes; an empty body gives "" with flag "N".
+                            if (response.pdfInfo != null)
+                            {
+                                response.errorFlag = "N";
+                            }
+                        }                       
+
+                    }
                 }
 
-                // The elapsed value uses TimeSpan.Seconds, the seconds component only, so a
-                // 65-second call is logged as "5".
-                ErrorLogging.LogAuditToCCDB("PLCC", MethodBase.GetCurrentMethod().Name, "Url:" + url + "  Request:" + request + "| Response:" + response.pdfInfo, hitTime, DateTime.Now, Convert.ToString((DateTime.Now - hitTime).Seconds), req.ip);
+                ErrorLogging.LogAuditToCCDB("PLCC", MethodBase.GetCurrentMethod().Name, "Url:" + url + "  Request:" + request + "| Response:" + response.pdfInfo, hitTime, DateTime.Now, Convert.ToString((DateTime.Now - hitTime).TotalSeconds), req.ip);
 
 
             }
             catch (Exception ex)
             {
+                (ex as WebException)?.Response?.Close();
                 response.errorFlag = "Y";
                 response.errorDesc = "Something went wrong. Please try again.";
                 // pdfInfo is still null here unless the failure came after encoding, so the logged

@@ -57,10 +57,9 @@ namespace PLCCWebAPI.Services
                 cmd.Parameters.Add(new OracleParameter("mobileNo", mobileNo));
                 if (objLogin.dob != null)
                 {
-                    // The birth date goes to Oracle as a dd-MMM-yy string, for example 05/03/1990
-                    // becomes 05-Mar-90, so the match relies on the database converting that text
-                    // to a date.
-                    cmd.Parameters.Add(new OracleParameter("DOB", cardExpiryDate.ToString("dd-MMM-yy")));
+                    // The birth date goes to Oracle as a date, so neither the year's century nor
+                    // the server's culture can change the match.
+                    cmd.Parameters.Add(new OracleParameter("DOB", cardExpiryDate));
 
                 }
                 else
@@ -160,7 +159,7 @@ namespace PLCCWebAPI.Services
                 // Generate signature using data and apiSecret
                 signature = getSignature(data, apiSecrete);
 
-                ErrorLogging.LogAuditToCCDB("PLCC", MethodBase.GetCurrentMethod().Name, "txn_ref_number: " + Logid + ", data: " + data + ", signature: " + signature, start, DateTime.Now, Convert.ToString((DateTime.Now - start).Seconds), login.userIP);
+                ErrorLogging.LogAuditToCCDB("PLCC", MethodBase.GetCurrentMethod().Name, "txn_ref_number: " + Logid + ", data: " + data + ", signature: " + signature, start, DateTime.Now, Convert.ToString((DateTime.Now - start).TotalSeconds), login.userIP);
 
                 Uri responseURL = new Uri(System.Configuration.ConfigurationManager.AppSettings["PLCCInfoPDFDEV"].ToString() + "KB0191?vendor_id=INT&format=json&data=");
 
@@ -239,7 +238,7 @@ namespace PLCCWebAPI.Services
                     paserequest = streamReader.ReadToEnd();
                 }
 
-                ErrorLogging.LogAuditToCCDB("PLCC", MethodBase.GetCurrentMethod().Name, "Request:" + requestData + ",Response:" + paserequest, start, DateTime.Now, Convert.ToString((DateTime.Now - start).Seconds), login.userIP);
+                ErrorLogging.LogAuditToCCDB("PLCC", MethodBase.GetCurrentMethod().Name, "Request:" + requestData + ",Response:" + paserequest, start, DateTime.Now, Convert.ToString((DateTime.Now - start).TotalSeconds), login.userIP);
 
                 JObject parsedresponse = JObject.Parse(paserequest);
                 statuscode = Convert.ToString(parsedresponse["status_code"]);
@@ -325,7 +324,7 @@ namespace PLCCWebAPI.Services
                 // Generate signature using data and apiSecret
                 signature = getSignature(data, apiSecrete);
 
-                ErrorLogging.LogAuditToCCDB("PLCC", MethodBase.GetCurrentMethod().Name, "txn_ref_number: " + Logid + ", data: " + data + ", signature: " + signature, start, DateTime.Now, Convert.ToString((DateTime.Now - start).Seconds), login.userIP);
+                ErrorLogging.LogAuditToCCDB("PLCC", MethodBase.GetCurrentMethod().Name, "txn_ref_number: " + Logid + ", data: " + data + ", signature: " + signature, start, DateTime.Now, Convert.ToString((DateTime.Now - start).TotalSeconds), login.userIP);
 
                 Uri responseURL = new Uri(System.Configuration.ConfigurationManager.AppSettings["PLCCInfoPDFDEV"].ToString() + "KB0192?vendor_id=INT&format=json&data=");
 
@@ -381,7 +380,7 @@ namespace PLCCWebAPI.Services
                     paserequest = streamReader.ReadToEnd();
                 }
 
-                ErrorLogging.LogAuditToCCDB("PLCC", MethodBase.GetCurrentMethod().Name, "Request:" + requestData + ",Response:" + paserequest, start, DateTime.Now, Convert.ToString((DateTime.Now - start).Seconds), login.userIP);
+                ErrorLogging.LogAuditToCCDB("PLCC", MethodBase.GetCurrentMethod().Name, "Request:" + requestData + ",Response:" + paserequest, start, DateTime.Now, Convert.ToString((DateTime.Now - start).TotalSeconds), login.userIP);
 
                 JObject parsedresponse = JObject.Parse(paserequest);
                 statuscode = Convert.ToString(parsedresponse["status_code"]);
@@ -447,7 +446,7 @@ namespace PLCCWebAPI.Services
             }
             catch (Exception exc)
             {
-                ErrorLogging.LogExceptionToDB(exc, MethodBase.GetCurrentMethod().Name, start, DateTime.Now, Convert.ToString((DateTime.Now - start).Seconds), "E");
+                ErrorLogging.LogExceptionToDB(exc, MethodBase.GetCurrentMethod().Name, start, DateTime.Now, Convert.ToString((DateTime.Now - start).TotalSeconds), "E");
             }
             finally
             {
@@ -458,7 +457,7 @@ namespace PLCCWebAPI.Services
             {
                 // The event log runs on every path, and a failure there is swallowed so it cannot
                 // change the result.
-                EventLogging.LogEventToDB(null, MethodBase.GetCurrentMethod().Name, start, DateTime.Now, Convert.ToString((DateTime.Now - start).Seconds), "E");
+                EventLogging.LogEventToDB(null, MethodBase.GetCurrentMethod().Name, start, DateTime.Now, Convert.ToString((DateTime.Now - start).TotalSeconds), "E");
             }
             catch
             {
@@ -530,7 +529,7 @@ namespace PLCCWebAPI.Services
                 // Generate signature using data and apiSecret
                 signature = getSignature(data, apiSecrete);
 
-                ErrorLogging.LogAuditToCCDB("PLCC", MethodBase.GetCurrentMethod().Name, "txn_ref_number: " + Logid + ", data: " + data + ", signature: " + signature, start, DateTime.Now, Convert.ToString((DateTime.Now - start).Seconds), login.userIP);
+                ErrorLogging.LogAuditToCCDB("PLCC", MethodBase.GetCurrentMethod().Name, "txn_ref_number: " + Logid + ", data: " + data + ", signature: " + signature, start, DateTime.Now, Convert.ToString((DateTime.Now - start).TotalSeconds), login.userIP);
 
                 Uri responseURL = new Uri(System.Configuration.ConfigurationManager.AppSettings["PLCCInfoPDFDEV"].ToString() + "KB0191?vendor_id=INT&format=json&data=");
 
@@ -603,7 +602,7 @@ namespace PLCCWebAPI.Services
                     paserequest = streamReader.ReadToEnd();
                 }
 
-                ErrorLogging.LogAuditToCCDB("PLCC", MethodBase.GetCurrentMethod().Name, "Request:" + requestData + ",Response:" + paserequest, start, DateTime.Now, Convert.ToString((DateTime.Now - start).Seconds), login.userIP);
+                ErrorLogging.LogAuditToCCDB("PLCC", MethodBase.GetCurrentMethod().Name, "Request:" + requestData + ",Response:" + paserequest, start, DateTime.Now, Convert.ToString((DateTime.Now - start).TotalSeconds), login.userIP);
 
                 JObject parsedresponse = JObject.Parse(paserequest);
                 statuscode = Convert.ToString(parsedresponse["status_code"]);
@@ -670,7 +669,7 @@ namespace PLCCWebAPI.Services
                 // Generate signature using data and apiSecret
                 signature = getSignature(data, apiSecrete);
 
-                ErrorLogging.LogAuditToCCDB("PLCC", MethodBase.GetCurrentMethod().Name, "txn_ref_number: " + Logid + ", data: " + data + ", signature: " + signature, start, DateTime.Now, Convert.ToString((DateTime.Now - start).Seconds), login.userIP);
+                ErrorLogging.LogAuditToCCDB("PLCC", MethodBase.GetCurrentMethod().Name, "txn_ref_number: " + Logid + ", data: " + data + ", signature: " + signature, start, DateTime.Now, Convert.ToString((DateTime.Now - start).TotalSeconds), login.userIP);
 
                 Uri responseURL = new Uri(System.Configuration.ConfigurationManager.AppSettings["PLCCInfoPDFDEV"].ToString() + "KB0192?vendor_id=INT&format=json&data=");
 
@@ -726,7 +725,7 @@ namespace PLCCWebAPI.Services
                     paserequest = streamReader.ReadToEnd();
                 }
 
-                ErrorLogging.LogAuditToCCDB("PLCC", MethodBase.GetCurrentMethod().Name, "Request:" + requestData + ",Response:" + paserequest, start, DateTime.Now, Convert.ToString((DateTime.Now - start).Seconds), login.userIP);
+                ErrorLogging.LogAuditToCCDB("PLCC", MethodBase.GetCurrentMethod().Name, "Request:" + requestData + ",Response:" + paserequest, start, DateTime.Now, Convert.ToString((DateTime.Now - start).TotalSeconds), login.userIP);
 
                 JObject parsedresponse = JObject.Parse(paserequest);
                 statuscode = Convert.ToString(parsedresponse["status_code"]);
@@ -798,7 +797,7 @@ namespace PLCCWebAPI.Services
             }
             catch (Exception ex)
             {
-                ErrorLogging.LogExceptionToDB(ex, MethodBase.GetCurrentMethod().Name, start, DateTime.Now, Convert.ToString((DateTime.Now - start).Seconds), "E");
+                ErrorLogging.LogExceptionToDB(ex, MethodBase.GetCurrentMethod().Name, start, DateTime.Now, Convert.ToString((DateTime.Now - start).TotalSeconds), "E");
             }
             return signature;
         }

@@ -58,6 +58,15 @@ public class LoanOfferTests
     }
 
     [Fact]
+    public async Task Offer_WhenTheBankCannotReadTheAmount_IsNoResult()
+    {
+        JsonNode offer = await Offer("100001", "4111111111111111", "12", "1,00,000");
+
+        Assert.False((bool)offer["IsResult"]);
+        Assert.NotNull((string)offer["StrMsg"]);
+    }
+
+    [Fact]
     public async Task Offer_ForAnUnknownParty_GivesEmptyLists()
     {
         JsonNode offer = await Offer("999999", "4111111111111111", "12", "50000");

@@ -32,6 +32,24 @@ public class OtpLoginTests
     }
 
     [Fact]
+    public async Task SendOtp_ForACustomerBornBefore1950_DeliversAnOtp()
+    {
+        JsonNode sent = await Api.Post("api/SendOTP", new { mobileNo = "9988776655", dob = "21-06-1948" });
+
+        Assert.Equal("N", (string)sent["errorFlag"]);
+        Assert.Equal("100003", (string)Api.Message((string)sent["otpId"])["p1"]);
+    }
+
+    [Fact]
+    public async Task SendOtp_WithABirthDateInAnotherShape_ReportsAnError()
+    {
+        JsonNode sent = await Api.Post("api/SendOTP", new { mobileNo = "9876543210", dob = "1990-03-05" });
+
+        Assert.Equal("Y", (string)sent["errorFlag"]);
+        Assert.Equal("There is some issue, please try after sometime", (string)sent["errorDesc"]);
+    }
+
+    [Fact]
     public async Task SendOtp_ForAnUnknownCustomer_SendsNoMessage()
     {
         JsonNode sent = await Api.Post("api/SendOTP", new { mobileNo = "9000000001", dob = "01-01-2000" });
