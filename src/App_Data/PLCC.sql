@@ -1,5 +1,5 @@
 -- Tables of the CC database that the program itself writes: the audit, error and event logs
--- (ErrorLogging, EventLogging) and the authentication log (AuthLogSerivce).
+-- (ErrorLogging, EventLogging) and the authentication log (AuthLogService).
 CREATE TABLE PLCC_AUDIT_LOG (
   LOG_ID          BIGINT AUTO_INCREMENT PRIMARY KEY,
   APP_NAME        VARCHAR(50),

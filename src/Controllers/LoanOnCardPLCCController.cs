@@ -20,7 +20,7 @@ namespace PLCCWebAPI.Controllers
         [Route("api/getLoanCardPLCCdetails")]
         public LoanCardresponse getLoanCardPLCCdetails(ValidateOTP model)
         {
-            string strErrMsg = string.Empty;
+            string strResponse = string.Empty;
 
             key = model.Key;
             string strIP = model.Ip;
@@ -29,9 +29,9 @@ namespace PLCCWebAPI.Controllers
             string Tenure = model.Tenure;
             string LoanAmount = model.LoanAmount;
             LoanCardresponse objRetVal = getLoanCardPLCCdetails(strIP, PartyId, Cardnumber, Tenure, LoanAmount);
-            strErrMsg = JsonConvert.SerializeObject(objRetVal);
+            strResponse = JsonConvert.SerializeObject(objRetVal);
 
-            ErrorLogging.LogAuditToCCDB("PLCC", MethodBase.GetCurrentMethod().Name, "Response: " + strErrMsg,
+            ErrorLogging.LogAuditToCCDB("PLCC", MethodBase.GetCurrentMethod().Name, "Response: " + strResponse,
                                Event_Start_Time, DateTime.Now, Convert.ToString((DateTime.Now - Event_Start_Time).TotalSeconds), strIP);
             return objRetVal;
         }
@@ -40,15 +40,15 @@ namespace PLCCWebAPI.Controllers
         [Route("api/getSubmitLoanCardPLCCDetails")]
         public LoanCardSubmit getSubmitLoanCardPLCCDetails(LoanCardSubmit model)
         {
-            string strErrMsg = string.Empty;
+            string strStatus = string.Empty;
             string strResult = string.Empty;
             key = model.Key;
             string strIP = model.Ip;
             bool bVal = checkValidation(strIP, model);
             if (bVal)
             {
-                strErrMsg = SaveLoanCardPLCCData(strIP, model);
-                if (strErrMsg == "PCDI0000")
+                strStatus = SaveLoanCardPLCCData(strIP, model);
+                if (strStatus == "PCDI0000")
                 {
                     model.IsResult = true;
                 }
@@ -64,7 +64,7 @@ namespace PLCCWebAPI.Controllers
             }
             strResult = JsonConvert.SerializeObject(model);
 
-            ErrorLogging.LogAuditToCCDB("PLCC", MethodBase.GetCurrentMethod().Name, "IsValid: " + bVal.ToString() + ", Response: " + strResult + ", status:" + strErrMsg,
+            ErrorLogging.LogAuditToCCDB("PLCC", MethodBase.GetCurrentMethod().Name, "IsValid: " + bVal.ToString() + ", Response: " + strResult + ", status:" + strStatus,
                                Event_Start_Time, DateTime.Now, Convert.ToString((DateTime.Now - Event_Start_Time).TotalSeconds), strIP);
             return model;
         }
@@ -133,7 +133,7 @@ namespace PLCCWebAPI.Controllers
             loancategoary = string.Empty;
             availcreditlimit = string.Empty;
 
-            string loanamount = "";
+            string bankNamesListFlag = "";
 
             ErrorLogging.LogAuditToCCDB("PLCC", MethodBase.GetCurrentMethod().Name, "PartyId: " + partyId + " Cardnumber : " + Cardnumber,
                                Event_Start_Time, DateTime.Now, Convert.ToString((DateTime.Now - Event_Start_Time).TotalSeconds), Ip);
@@ -323,7 +323,7 @@ namespace PLCCWebAPI.Controllers
 
  
                 if (cmd.Parameters["P_BANK_NAMES_LIST_FLG"].Value != DBNull.Value)
-                    loanamount = cmd.Parameters["P_BANK_NAMES_LIST_FLG"].Value.ToString();
+                    bankNamesListFlag = cmd.Parameters["P_BANK_NAMES_LIST_FLG"].Value.ToString();
                               
                 DataSet dsData = new DataSet();
                 OracleDataAdapter oda = new OracleDataAdapter(cmd);
@@ -365,7 +365,7 @@ namespace PLCCWebAPI.Controllers
                     {
                         foreach (DataRow dRow in dsData.Tables[2].Rows)
                         {
-                            if (loanamount == "Y")
+                            if (bankNamesListFlag == "Y")
                             {
                                 if (dsData.Tables[2].Columns.Contains("DESCRIPTION"))
                                 {
@@ -591,10 +591,10 @@ namespace PLCCWebAPI.Controllers
                 cmd.Parameters.Add(oParamIP_Address);
 
                 //Add Output Parameters 
-                OracleParameter oParPError_Code = new OracleParameter("P_ERROR_CODE", OracleDbType.Varchar2);
-                oParPError_Code.Direction = ParameterDirection.Output;
-                oParPError_Code.Size = 100;
-                cmd.Parameters.Add(oParPError_Code);
+                OracleParameter oParamError_Code = new OracleParameter("P_ERROR_CODE", OracleDbType.Varchar2);
+                oParamError_Code.Direction = ParameterDirection.Output;
+                oParamError_Code.Size = 100;
+                cmd.Parameters.Add(oParamError_Code);
 
                 OracleParameter oParamError_Desc = new OracleParameter("P_ERROR_DESC", OracleDbType.Varchar2);
                 oParamError_Desc.Direction = ParameterDirection.Output;
@@ -717,12 +717,12 @@ namespace PLCCWebAPI.Controllers
         {
             KFSRes res = new KFSRes();
             DateTime Event_Start_Time = DateTime.Now;
-            string result = string.Empty; string strErrMsg = string.Empty;
+            string result = string.Empty; string strRequest = string.Empty;
             try
             {
                 
                 key = model.key;
-                strErrMsg = JsonConvert.SerializeObject(model);
+                strRequest = JsonConvert.SerializeObject(model);
                 
                 res = KFSService.KFSRequest(model);
                 result = JsonConvert.SerializeObject(res);                
@@ -732,7 +732,7 @@ namespace PLCCWebAPI.Controllers
             }
             catch (Exception Ex)
             {
-                ErrorLogging.LogErrorToCCDB(Ex, "PLCC", MethodBase.GetCurrentMethod().Name, "Request: " + strErrMsg+"result : "+result, "E", model.ip);
+                ErrorLogging.LogErrorToCCDB(Ex, "PLCC", MethodBase.GetCurrentMethod().Name, "Request: " + strRequest+"result : "+result, "E", model.ip);
                 res.errorFlag = "Y";
                 res.errorDesc = Constant.TechnicalError;
             }

@@ -44,9 +44,9 @@ namespace PLCCWebAPI.Controllers
 
                 authLog.isActive = true;
 
-                authLog.password = AuthLogSerivce.getAutouniquepassword();
-                AuthLogSerivce.SaveAuthLog(authLog);
-                authLog = AuthLogSerivce.getAuthLogDetails(authLog.password);
+                authLog.password = AuthLogService.getAutouniquepassword();
+                AuthLogService.SaveAuthLog(authLog);
+                authLog = AuthLogService.getAuthLogDetails(authLog.password);
             }
             catch (Exception ex)
             {

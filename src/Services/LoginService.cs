@@ -32,12 +32,12 @@ namespace PLCCWebAPI.Services
             string mobileNo = objLogin.mobileNo;
             string partyID = objLogin.partyID;
             string rcSQL = string.Empty;
-            DateTime cardExpiryDate = new DateTime();
+            DateTime dateOfBirth = new DateTime();
             if (objLogin.dob != null)
             {
                 // Accepts dd-MM-yyyy or dd/MM/yyyy by turning dashes into slashes; any other shape
                 // throws here, outside the try block, so the exception reaches the caller.
-                cardExpiryDate = DateTime.ParseExact(objLogin.dob.Trim().Replace('-', '/'), "dd/MM/yyyy", CultureInfo.InvariantCulture);
+                dateOfBirth = DateTime.ParseExact(objLogin.dob.Trim().Replace('-', '/'), "dd/MM/yyyy", CultureInfo.InvariantCulture);
             }
 
             string connectionStr = System.Convert.ToString(System.Configuration.ConfigurationManager.ConnectionStrings["GalvetroORACLEBCIF"].ConnectionString);
@@ -59,7 +59,7 @@ namespace PLCCWebAPI.Services
                 {
                     // The birth date goes to Oracle as a date, so neither the year's century nor
                     // the server's culture can change the match.
-                    cmd.Parameters.Add(new OracleParameter("DOB", cardExpiryDate));
+                    cmd.Parameters.Add(new OracleParameter("DOB", dateOfBirth));
 
                 }
                 else
@@ -124,7 +124,7 @@ namespace PLCCWebAPI.Services
         {
 
             DateTime start = System.DateTime.Now;
-            string paserequest = string.Empty;
+            string responseData = string.Empty;
             string Logid = string.Empty;
             string requestData = string.Empty;
             string statuscode = string.Empty;
@@ -161,7 +161,7 @@ namespace PLCCWebAPI.Services
 
                 ErrorLogging.LogAuditToCCDB("PLCC", MethodBase.GetCurrentMethod().Name, "txn_ref_number: " + Logid + ", data: " + data + ", signature: " + signature, start, DateTime.Now, Convert.ToString((DateTime.Now - start).TotalSeconds), login.userIP);
 
-                Uri responseURL = new Uri(System.Configuration.ConfigurationManager.AppSettings["PLCCInfoPDFDEV"].ToString() + "KB0191?vendor_id=INT&format=json&data=");
+                Uri requestURL = new Uri(System.Configuration.ConfigurationManager.AppSettings["PLCCInfoPDFDEV"].ToString() + "KB0191?vendor_id=INT&format=json&data=");
 
                 requestData = new JObject
                 {
@@ -217,7 +217,7 @@ namespace PLCCWebAPI.Services
 
                 // The whole JSON request travels URL-escaped in the query string of a POST, and no
                 // body is written.
-                var webRequest = WebRequest.Create(responseURL + Uri.EscapeDataString(requestData));
+                var webRequest = WebRequest.Create(requestURL + Uri.EscapeDataString(requestData));
 
                 //Set Custom Header
                 ((HttpWebRequest)webRequest).Headers.Add("source", source);
@@ -235,12 +235,12 @@ namespace PLCCWebAPI.Services
 
                 using (var streamReader = new StreamReader(httpResponse.GetResponseStream()))
                 {
-                    paserequest = streamReader.ReadToEnd();
+                    responseData = streamReader.ReadToEnd();
                 }
 
-                ErrorLogging.LogAuditToCCDB("PLCC", MethodBase.GetCurrentMethod().Name, "Request:" + requestData + ",Response:" + paserequest, start, DateTime.Now, Convert.ToString((DateTime.Now - start).TotalSeconds), login.userIP);
+                ErrorLogging.LogAuditToCCDB("PLCC", MethodBase.GetCurrentMethod().Name, "Request:" + requestData + ",Response:" + responseData, start, DateTime.Now, Convert.ToString((DateTime.Now - start).TotalSeconds), login.userIP);
 
-                JObject parsedresponse = JObject.Parse(paserequest);
+                JObject parsedresponse = JObject.Parse(responseData);
                 statuscode = Convert.ToString(parsedresponse["status_code"]);
                 login.errorDesc = Convert.ToString(parsedresponse["status_msg"]);
                 login.errorCode = statuscode;
@@ -260,7 +260,7 @@ namespace PLCCWebAPI.Services
             }
             catch (Exception ex)
             {
-                ErrorLogging.LogErrorToCCDB(ex, "PLCC", MethodBase.GetCurrentMethod().Name, "Request: " + requestData + ",Response: " + paserequest, "E", login.userIP);
+                ErrorLogging.LogErrorToCCDB(ex, "PLCC", MethodBase.GetCurrentMethod().Name, "Request: " + requestData + ",Response: " + responseData, "E", login.userIP);
             }
             return login;
 
@@ -290,7 +290,7 @@ namespace PLCCWebAPI.Services
         public static LoginReq ValidateOTP(LoginReq login)
         {
             DateTime start = System.DateTime.Now;
-            string paserequest = string.Empty;
+            string responseData = string.Empty;
             string Logid = string.Empty;
             string requestData = string.Empty;
             string statuscode = string.Empty;
@@ -326,7 +326,7 @@ namespace PLCCWebAPI.Services
 
                 ErrorLogging.LogAuditToCCDB("PLCC", MethodBase.GetCurrentMethod().Name, "txn_ref_number: " + Logid + ", data: " + data + ", signature: " + signature, start, DateTime.Now, Convert.ToString((DateTime.Now - start).TotalSeconds), login.userIP);
 
-                Uri responseURL = new Uri(System.Configuration.ConfigurationManager.AppSettings["PLCCInfoPDFDEV"].ToString() + "KB0192?vendor_id=INT&format=json&data=");
+                Uri requestURL = new Uri(System.Configuration.ConfigurationManager.AppSettings["PLCCInfoPDFDEV"].ToString() + "KB0192?vendor_id=INT&format=json&data=");
 
                 requestData = new JObject
                 {
@@ -361,7 +361,7 @@ namespace PLCCWebAPI.Services
 
                 ServicePointManager.Expect100Continue = false;
 
-                var webRequest = WebRequest.Create(responseURL + Uri.EscapeDataString(requestData));
+                var webRequest = WebRequest.Create(requestURL + Uri.EscapeDataString(requestData));
 
                 //Set Custom Header
                 ((HttpWebRequest)webRequest).Headers.Add("source", source);
@@ -377,12 +377,12 @@ namespace PLCCWebAPI.Services
 
                 using (var streamReader = new StreamReader(httpResponse.GetResponseStream()))
                 {
-                    paserequest = streamReader.ReadToEnd();
+                    responseData = streamReader.ReadToEnd();
                 }
 
-                ErrorLogging.LogAuditToCCDB("PLCC", MethodBase.GetCurrentMethod().Name, "Request:" + requestData + ",Response:" + paserequest, start, DateTime.Now, Convert.ToString((DateTime.Now - start).TotalSeconds), login.userIP);
+                ErrorLogging.LogAuditToCCDB("PLCC", MethodBase.GetCurrentMethod().Name, "Request:" + requestData + ",Response:" + responseData, start, DateTime.Now, Convert.ToString((DateTime.Now - start).TotalSeconds), login.userIP);
 
-                JObject parsedresponse = JObject.Parse(paserequest);
+                JObject parsedresponse = JObject.Parse(responseData);
                 statuscode = Convert.ToString(parsedresponse["status_code"]);
                 login.errorDesc = Convert.ToString(parsedresponse["status_msg"]);
 
@@ -403,7 +403,7 @@ namespace PLCCWebAPI.Services
                 // reaches the caller.
                 login.errorDesc = ex.Message.ToString();
                 login.errorCode = Constant.ExceptionCode;
-                ErrorLogging.LogErrorToCCDB(ex, "PLCC", MethodBase.GetCurrentMethod().Name, "Request: " + requestData + ",Response: " + paserequest, "E", login.userIP);
+                ErrorLogging.LogErrorToCCDB(ex, "PLCC", MethodBase.GetCurrentMethod().Name, "Request: " + requestData + ",Response: " + responseData, "E", login.userIP);
             }
             return login;
 
@@ -418,7 +418,7 @@ namespace PLCCWebAPI.Services
         public static string DownTimeCheck(string productCode, string channelId)
         {
             DateTime start = DateTime.Now;
-            string dataFound = "Y";
+            string isUp = "Y";
 
             String connectionStr = System.Convert.ToString(System.Configuration.ConfigurationManager.ConnectionStrings["OracleConnection"].ConnectionString);
             OracleConnection conn = new OracleConnection(connectionStr);
@@ -430,16 +430,16 @@ namespace PLCCWebAPI.Services
                 cmd.Parameters.Add(new OracleParameter("productCode", productCode));
                 cmd.Parameters.Add(new OracleParameter("channelId", channelId));
                 conn.Open();
-                OracleDataReader orcCustomerDetails = cmd.ExecuteReader();
-                DataTable dtCustomerDetail = new DataTable();
-                dtCustomerDetail.Load(orcCustomerDetails);
-                if (dtCustomerDetail.Rows.Count > 0)
+                OracleDataReader orcDowntime = cmd.ExecuteReader();
+                DataTable dtDowntime = new DataTable();
+                dtDowntime.Load(orcDowntime);
+                if (dtDowntime.Rows.Count > 0)
                 {
                     // COUNT always returns one row, and any non-zero count means the product is
                     // down.
-                    if (Convert.ToString(dtCustomerDetail.Rows[0]["V_FOUND"]) != "0")
+                    if (Convert.ToString(dtDowntime.Rows[0]["V_FOUND"]) != "0")
                     {
-                        dataFound = "N";
+                        isUp = "N";
                     }
                 }
 
@@ -463,7 +463,7 @@ namespace PLCCWebAPI.Services
             {
             }
 
-            return dataFound;
+            return isUp;
         }
 
 
@@ -500,7 +500,7 @@ namespace PLCCWebAPI.Services
         {
 
             DateTime start = System.DateTime.Now;
-            string paserequest = string.Empty;
+            string responseData = string.Empty;
             string Logid = string.Empty;
             string requestData = string.Empty;
             string statuscode = string.Empty;
@@ -531,7 +531,7 @@ namespace PLCCWebAPI.Services
 
                 ErrorLogging.LogAuditToCCDB("PLCC", MethodBase.GetCurrentMethod().Name, "txn_ref_number: " + Logid + ", data: " + data + ", signature: " + signature, start, DateTime.Now, Convert.ToString((DateTime.Now - start).TotalSeconds), login.userIP);
 
-                Uri responseURL = new Uri(System.Configuration.ConfigurationManager.AppSettings["PLCCInfoPDFDEV"].ToString() + "KB0191?vendor_id=INT&format=json&data=");
+                Uri requestURL = new Uri(System.Configuration.ConfigurationManager.AppSettings["PLCCInfoPDFDEV"].ToString() + "KB0191?vendor_id=INT&format=json&data=");
 
                 requestData = new JObject
                 {
@@ -583,7 +583,7 @@ namespace PLCCWebAPI.Services
 
                 ServicePointManager.Expect100Continue = false;
 
-                var webRequest = WebRequest.Create(responseURL + Uri.EscapeDataString(requestData));
+                var webRequest = WebRequest.Create(requestURL + Uri.EscapeDataString(requestData));
 
                 //Set Custom Header
                 ((HttpWebRequest)webRequest).Headers.Add("source", source);
@@ -599,12 +599,12 @@ namespace PLCCWebAPI.Services
 
                 using (var streamReader = new StreamReader(httpResponse.GetResponseStream()))
                 {
-                    paserequest = streamReader.ReadToEnd();
+                    responseData = streamReader.ReadToEnd();
                 }
 
-                ErrorLogging.LogAuditToCCDB("PLCC", MethodBase.GetCurrentMethod().Name, "Request:" + requestData + ",Response:" + paserequest, start, DateTime.Now, Convert.ToString((DateTime.Now - start).TotalSeconds), login.userIP);
+                ErrorLogging.LogAuditToCCDB("PLCC", MethodBase.GetCurrentMethod().Name, "Request:" + requestData + ",Response:" + responseData, start, DateTime.Now, Convert.ToString((DateTime.Now - start).TotalSeconds), login.userIP);
 
-                JObject parsedresponse = JObject.Parse(paserequest);
+                JObject parsedresponse = JObject.Parse(responseData);
                 statuscode = Convert.ToString(parsedresponse["status_code"]);
                 login.errorDesc = Convert.ToString(parsedresponse["status_msg"]);
                 login.errorCode = statuscode;
@@ -625,7 +625,7 @@ namespace PLCCWebAPI.Services
             }
             catch (Exception ex)
             {
-                ErrorLogging.LogErrorToCCDB(ex, "PLCC", MethodBase.GetCurrentMethod().Name, "Request: " + requestData + ",Response: " + paserequest, "E", login.userIP);
+                ErrorLogging.LogErrorToCCDB(ex, "PLCC", MethodBase.GetCurrentMethod().Name, "Request: " + requestData + ",Response: " + responseData, "E", login.userIP);
             }
             return login;
 
@@ -637,7 +637,7 @@ namespace PLCCWebAPI.Services
         public static LoginReq ValidateOTPNonKBank(LoginReq login)
         {
             DateTime start = System.DateTime.Now;
-            string paserequest = string.Empty;
+            string responseData = string.Empty;
             string Logid = string.Empty;
             string requestData = string.Empty;
             string statuscode = string.Empty;
@@ -671,7 +671,7 @@ namespace PLCCWebAPI.Services
 
                 ErrorLogging.LogAuditToCCDB("PLCC", MethodBase.GetCurrentMethod().Name, "txn_ref_number: " + Logid + ", data: " + data + ", signature: " + signature, start, DateTime.Now, Convert.ToString((DateTime.Now - start).TotalSeconds), login.userIP);
 
-                Uri responseURL = new Uri(System.Configuration.ConfigurationManager.AppSettings["PLCCInfoPDFDEV"].ToString() + "KB0192?vendor_id=INT&format=json&data=");
+                Uri requestURL = new Uri(System.Configuration.ConfigurationManager.AppSettings["PLCCInfoPDFDEV"].ToString() + "KB0192?vendor_id=INT&format=json&data=");
 
                 requestData = new JObject
                 {
@@ -706,7 +706,7 @@ namespace PLCCWebAPI.Services
 
                 ServicePointManager.Expect100Continue = false;
 
-                var webRequest = WebRequest.Create(responseURL + Uri.EscapeDataString(requestData));
+                var webRequest = WebRequest.Create(requestURL + Uri.EscapeDataString(requestData));
 
                 //Set Custom Header
                 ((HttpWebRequest)webRequest).Headers.Add("source", source);
@@ -722,12 +722,12 @@ namespace PLCCWebAPI.Services
 
                 using (var streamReader = new StreamReader(httpResponse.GetResponseStream()))
                 {
-                    paserequest = streamReader.ReadToEnd();
+                    responseData = streamReader.ReadToEnd();
                 }
 
-                ErrorLogging.LogAuditToCCDB("PLCC", MethodBase.GetCurrentMethod().Name, "Request:" + requestData + ",Response:" + paserequest, start, DateTime.Now, Convert.ToString((DateTime.Now - start).TotalSeconds), login.userIP);
+                ErrorLogging.LogAuditToCCDB("PLCC", MethodBase.GetCurrentMethod().Name, "Request:" + requestData + ",Response:" + responseData, start, DateTime.Now, Convert.ToString((DateTime.Now - start).TotalSeconds), login.userIP);
 
-                JObject parsedresponse = JObject.Parse(paserequest);
+                JObject parsedresponse = JObject.Parse(responseData);
                 statuscode = Convert.ToString(parsedresponse["status_code"]);
                 login.errorDesc = Convert.ToString(parsedresponse["status_msg"]);
 
@@ -746,7 +746,7 @@ namespace PLCCWebAPI.Services
             {
                 login.errorDesc = ex.Message.ToString();
                 login.errorCode = Constant.ExceptionCode;
-                ErrorLogging.LogErrorToCCDB(ex, "PLCC", MethodBase.GetCurrentMethod().Name, "Request: " + requestData + ",Response: " + paserequest, "E", login.userIP);
+                ErrorLogging.LogErrorToCCDB(ex, "PLCC", MethodBase.GetCurrentMethod().Name, "Request: " + requestData + ",Response: " + responseData, "E", login.userIP);
             }
             return login;
 

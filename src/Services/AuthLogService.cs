@@ -9,7 +9,7 @@ namespace PLCCWebAPI.Services
     /// <summary>
     /// Stores authentication log rows in the CC database and reads them back by their password.
     /// </summary>
-    public class AuthLogSerivce
+    public class AuthLogService
     {
         /// <summary>
         /// A new GUID on each call, so no two rows share a password.
