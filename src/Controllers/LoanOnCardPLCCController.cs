@@ -64,7 +64,7 @@ namespace PLCCWebAPI.Controllers
             }
             strResult = JsonConvert.SerializeObject(model);
 
-            ErrorLogging.LogAuditToCCDB("PLCC", MethodBase.GetCurrentMethod().Name, "IsValid: " + bVal.ToString() + ", Response: " + strResult + ", status:" + strStatus,
+            ErrorLogging.LogAuditToCCDB("PLCC", MethodBase.GetCurrentMethod().Name, "IsValid: " + bVal + ", Response: " + strResult + ", status:" + strStatus,
                                Event_Start_Time, DateTime.Now, Convert.ToString((DateTime.Now - Event_Start_Time).TotalSeconds), strIP);
             return model;
         }

@@ -11,7 +11,7 @@ namespace PLCCWebAPI.Controllers
     public class LoginController : ApiController
     {
         private DateTime Event_Start_Time = DateTime.Now;
-        private static string key = System.Convert.ToString(ConfigurationManager.AppSettings["Key"]);
+        private static string key = ConfigurationManager.AppSettings["Key"];
 
         [HttpPost]
         [Route("api/SendOTP")]
@@ -28,7 +28,7 @@ namespace PLCCWebAPI.Controllers
                     key = login.key;
                 }
 
-                key = Convert.ToString(ConfigurationManager.AppSettings["Key"]);
+                key = ConfigurationManager.AppSettings["Key"];
                 request = JsonConvert.SerializeObject(login);
                 login = LoginService.getOTPCRNNumber(login);
                 if (login.errorFlag == "N")
@@ -86,7 +86,7 @@ namespace PLCCWebAPI.Controllers
                     key = login.key;
                 }
 
-                key = Convert.ToString(ConfigurationManager.AppSettings["Key"]);
+                key = ConfigurationManager.AppSettings["Key"];
                 request = JsonConvert.SerializeObject(login);
                 login = LoginService.SendOTPNonKBank(login);
 

@@ -52,7 +52,7 @@ namespace PLCCWebAPI.Controllers
             {
                 ErrorLogging.LogErrorToCCDB(ex, "PLCC", MethodBase.GetCurrentMethod().Name, "PartyId: " + authLog.partyId, "E", authLog.userIP);
                 authLog.isResult = false;
-                authLog.resMsg = ex.Message.ToString();
+                authLog.resMsg = ex.Message;
             }
             return authLog;
         }

@@ -40,7 +40,7 @@ namespace PLCCWebAPI.Services
                 dateOfBirth = DateTime.ParseExact(objLogin.dob.Trim().Replace('-', '/'), "dd/MM/yyyy", CultureInfo.InvariantCulture);
             }
 
-            string connectionStr = System.Convert.ToString(System.Configuration.ConfigurationManager.ConnectionStrings["GalvetroORACLEBCIF"].ConnectionString);
+            string connectionStr = ConfigurationManager.ConnectionStrings["GalvetroORACLEBCIF"].ConnectionString;
             OracleConnection conn = new OracleConnection(connectionStr);
             if (objLogin.dob != null)
             {
@@ -104,7 +104,7 @@ namespace PLCCWebAPI.Services
                 objLogin.errorDesc = Constant.TechnicalError;
                 objLogin.errorFlag = "Y";
                 // Exception Logging in CCDB DB
-                ErrorLogging.LogErrorToCCDB(exc, "PLCC", MethodBase.GetCurrentMethod().Name, exc.Message.ToString(), "E", objLogin.userIP);
+                ErrorLogging.LogErrorToCCDB(exc, "PLCC", MethodBase.GetCurrentMethod().Name, exc.Message, "E", objLogin.userIP);
             }
             finally
             {
@@ -154,7 +154,7 @@ namespace PLCCWebAPI.Services
                 apiSecrete = System.Configuration.ConfigurationManager.AppSettings["APISecreteKey"].ToString();
                 // The signed text is the double's default string form, so it may carry a fraction
                 // (such as 1700000000123.4567) while txn_datetime does not.
-                data = Convert.ToString(millisecond) ?? "";
+                data = Convert.ToString(millisecond);
 
                 // Generate signature using data and apiSecret
                 signature = getSignature(data, apiSecrete);
@@ -172,7 +172,7 @@ namespace PLCCWebAPI.Services
                             { "channel", channelId },
                             { "txn_ref_number", Logid },
                             { "txn_datetime", Convert.ToInt64(millisecond).ToString() },
-                            { "ip", Convert.ToString(login.userIP) ?? "" },
+                            { "ip", login.userIP ?? "" },
                             { "device_id", Dns.GetHostName() },
                             { "api_version", "1.0.0" }
                         }
@@ -180,12 +180,12 @@ namespace PLCCWebAPI.Services
                     { "detail", new JObject
                         {
                             { "service_id", "60" },
-                            { "entity", Convert.ToString(login.mobileNo) ?? "" },
+                            { "entity", login.mobileNo ?? "" },
                             { "isd", "N" },
                             { "otp_id", "" },
-                            { "mobile_no", Convert.ToString(login.mobileNo) ?? "" },
-                            { "email_id", Convert.ToString(login.emailId) ?? "" },
-                            { "p1", Convert.ToString(login.partyID) ?? "" },
+                            { "mobile_no", login.mobileNo ?? "" },
+                            { "email_id", login.emailId ?? "" },
+                            { "p1", login.partyID ?? "" },
                             { "p2", "" },
                             { "p3", "" },
                             { "p4", "" },
@@ -217,21 +217,21 @@ namespace PLCCWebAPI.Services
 
                 // The whole JSON request travels URL-escaped in the query string of a POST, and no
                 // body is written.
-                var webRequest = WebRequest.Create(requestURL + Uri.EscapeDataString(requestData));
+                var webRequest = (HttpWebRequest)WebRequest.Create(requestURL + Uri.EscapeDataString(requestData));
 
                 //Set Custom Header
-                ((HttpWebRequest)webRequest).Headers.Add("source", source);
-                ((HttpWebRequest)webRequest).Headers.Add("ref-number", Logid);
+                webRequest.Headers.Add("source", source);
+                webRequest.Headers.Add("ref-number", Logid);
                 webRequest.Headers.Add("signature", signature);
-                ((HttpWebRequest)webRequest).Headers.Add("timestamp", Convert.ToString(millisecond));
+                webRequest.Headers.Add("timestamp", Convert.ToString(millisecond));
 
                 webRequest.ContentType = "application/json";
-                ((HttpWebRequest)webRequest).Method = "POST";
-                ((HttpWebRequest)webRequest).KeepAlive = true;
+                webRequest.Method = "POST";
+                webRequest.KeepAlive = true;
 
                 // A non-success HTTP status throws a WebException, which the catch below only
                 // logs, so the caller sees errorFlag "Y" with whatever errorDesc it came in with.
-                var httpResponse = (HttpWebResponse)webRequest.GetResponse();
+                var httpResponse = webRequest.GetResponse();
 
                 using (var streamReader = new StreamReader(httpResponse.GetResponseStream()))
                 {
@@ -312,14 +312,14 @@ namespace PLCCWebAPI.Services
                 datenow = datenow.ToUniversalTime();
                 millisecond = (datenow - new DateTime(1970, 1, 1, 0, 0, 0, System.DateTimeKind.Utc)).TotalMilliseconds;
 
-                // A null otp becomes an empty string through Convert.ToString, so the gateway
-                // receives the hash of an empty string.
-                otp = MD5Hash(Convert.ToString(login.otp));
+                // A null otp makes MD5Hash throw, so the catch below reports it and nothing is
+                // sent to the gateway.
+                otp = MD5Hash(login.otp);
 
                 Logid = source + "_" + channelId + "_" + System.Guid.NewGuid().ToString();
 
                 apiSecrete = System.Configuration.ConfigurationManager.AppSettings["APISecreteKey"].ToString();
-                data = Convert.ToString(millisecond) ?? "";
+                data = Convert.ToString(millisecond);
 
                 // Generate signature using data and apiSecret
                 signature = getSignature(data, apiSecrete);
@@ -337,7 +337,7 @@ namespace PLCCWebAPI.Services
                             { "channel", channelId },
                             { "txn_ref_number", Logid },
                             { "txn_datetime", Convert.ToInt64(millisecond).ToString() },
-                            { "ip", Convert.ToString(login.userIP) ?? "" },
+                            { "ip", login.userIP ?? "" },
                             { "device_id", Dns.GetHostName() },
                             { "api_version", "1.0.0" }
                         }
@@ -345,8 +345,8 @@ namespace PLCCWebAPI.Services
                     { "detail", new JObject
                         {
                             { "service_id", "60" },
-                            { "entity", Convert.ToString(login.mobileNo) ?? "" },
-                            { "otp_id", Convert.ToString(login.otpId) ?? "" },
+                            { "entity", login.mobileNo ?? "" },
+                            { "otp_id", login.otpId ?? "" },
                             { "otp_val", otp },
                             { "filler1", "" },
                             { "filler2", "" },
@@ -361,19 +361,19 @@ namespace PLCCWebAPI.Services
 
                 ServicePointManager.Expect100Continue = false;
 
-                var webRequest = WebRequest.Create(requestURL + Uri.EscapeDataString(requestData));
+                var webRequest = (HttpWebRequest)WebRequest.Create(requestURL + Uri.EscapeDataString(requestData));
 
                 //Set Custom Header
-                ((HttpWebRequest)webRequest).Headers.Add("source", source);
-                ((HttpWebRequest)webRequest).Headers.Add("ref-number", Logid);
+                webRequest.Headers.Add("source", source);
+                webRequest.Headers.Add("ref-number", Logid);
                 webRequest.Headers.Add("signature", signature);
-                ((HttpWebRequest)webRequest).Headers.Add("timestamp", Convert.ToString(millisecond));
+                webRequest.Headers.Add("timestamp", Convert.ToString(millisecond));
 
                 webRequest.ContentType = "application/json";
-                ((HttpWebRequest)webRequest).Method = "POST";
-                ((HttpWebRequest)webRequest).KeepAlive = true;
+                webRequest.Method = "POST";
+                webRequest.KeepAlive = true;
 
-                var httpResponse = (HttpWebResponse)webRequest.GetResponse();
+                var httpResponse = webRequest.GetResponse();
 
                 using (var streamReader = new StreamReader(httpResponse.GetResponseStream()))
                 {
@@ -401,7 +401,7 @@ namespace PLCCWebAPI.Services
             {
                 // Unlike SendOTP, this method puts the raw exception message into errorDesc, so it
                 // reaches the caller.
-                login.errorDesc = ex.Message.ToString();
+                login.errorDesc = ex.Message;
                 login.errorCode = Constant.ExceptionCode;
                 ErrorLogging.LogErrorToCCDB(ex, "PLCC", MethodBase.GetCurrentMethod().Name, "Request: " + requestData + ",Response: " + responseData, "E", login.userIP);
             }
@@ -420,7 +420,7 @@ namespace PLCCWebAPI.Services
             DateTime start = DateTime.Now;
             string isUp = "Y";
 
-            String connectionStr = System.Convert.ToString(System.Configuration.ConfigurationManager.ConnectionStrings["OracleConnection"].ConnectionString);
+            String connectionStr = ConfigurationManager.ConnectionStrings["OracleConnection"].ConnectionString;
             OracleConnection conn = new OracleConnection(connectionStr);
             string dbQueryStr = "SELECT COUNT(1) v_found FROM product_downtime_uptime  WHERE product_code = :productCode AND channel_code = :channelId " +
                 "AND type_of_period = 'DOWNTIME' AND authz_by IS NOT NULL AND start_date <= SYSDATE AND end_date >= SYSDATE";
@@ -524,7 +524,7 @@ namespace PLCCWebAPI.Services
                 Logid = source + "_" + channelId + "_" + System.Guid.NewGuid().ToString();
 
                 apiSecrete = System.Configuration.ConfigurationManager.AppSettings["APISecreteKey"].ToString();
-                data = Convert.ToString(millisecond) ?? "";
+                data = Convert.ToString(millisecond);
 
                 // Generate signature using data and apiSecret
                 signature = getSignature(data, apiSecrete);
@@ -542,7 +542,7 @@ namespace PLCCWebAPI.Services
                             { "channel", channelId },
                             { "txn_ref_number", Logid },
                             { "txn_datetime", Convert.ToInt64(millisecond).ToString() },
-                            { "ip", Convert.ToString(login.userIP) ?? "" },
+                            { "ip", login.userIP ?? "" },
                             { "device_id", Dns.GetHostName() },
                             { "api_version", "1.0.0" }
                         }
@@ -550,14 +550,14 @@ namespace PLCCWebAPI.Services
                     { "detail", new JObject
                         {
                             { "service_id", "58" },
-                            { "entity", Convert.ToString(login.mobileNo) ?? "" },
+                            { "entity", login.mobileNo ?? "" },
                             { "isd", "N" },
                             { "otp_id", "" },
-                            { "mobile_no", Convert.ToString(login.mobileNo) ?? "" },
-                            { "email_id", Convert.ToString(login.emailId) ?? "" },
-                            { "p1", Convert.ToString(login.Loanamount) + " " },
-                            { "p2", Convert.ToString(login.Bankname) ?? "" },
-                            { "p3", Convert.ToString(login.Account) ?? "" },
+                            { "mobile_no", login.mobileNo ?? "" },
+                            { "email_id", login.emailId ?? "" },
+                            { "p1", login.Loanamount + " " },
+                            { "p2", login.Bankname ?? "" },
+                            { "p3", login.Account ?? "" },
                             { "p4", "" },
                             { "p5", "" },
                             { "p6", "" },
@@ -583,19 +583,19 @@ namespace PLCCWebAPI.Services
 
                 ServicePointManager.Expect100Continue = false;
 
-                var webRequest = WebRequest.Create(requestURL + Uri.EscapeDataString(requestData));
+                var webRequest = (HttpWebRequest)WebRequest.Create(requestURL + Uri.EscapeDataString(requestData));
 
                 //Set Custom Header
-                ((HttpWebRequest)webRequest).Headers.Add("source", source);
-                ((HttpWebRequest)webRequest).Headers.Add("ref-number", Logid);
+                webRequest.Headers.Add("source", source);
+                webRequest.Headers.Add("ref-number", Logid);
                 webRequest.Headers.Add("signature", signature);
-                ((HttpWebRequest)webRequest).Headers.Add("timestamp", Convert.ToString(millisecond));
+                webRequest.Headers.Add("timestamp", Convert.ToString(millisecond));
 
                 webRequest.ContentType = "application/json";
-                ((HttpWebRequest)webRequest).Method = "POST";
-                ((HttpWebRequest)webRequest).KeepAlive = true;
+                webRequest.Method = "POST";
+                webRequest.KeepAlive = true;
 
-                var httpResponse = (HttpWebResponse)webRequest.GetResponse();
+                var httpResponse = webRequest.GetResponse();
 
                 using (var streamReader = new StreamReader(httpResponse.GetResponseStream()))
                 {
@@ -659,12 +659,12 @@ namespace PLCCWebAPI.Services
                 datenow = datenow.ToUniversalTime();
                 millisecond = (datenow - new DateTime(1970, 1, 1, 0, 0, 0, System.DateTimeKind.Utc)).TotalMilliseconds;
 
-                otp = MD5Hash(Convert.ToString(login.otp));
+                otp = MD5Hash(login.otp);
 
                 Logid = source + "_" + channelId + "_" + System.Guid.NewGuid().ToString();
 
                 apiSecrete = System.Configuration.ConfigurationManager.AppSettings["APISecreteKey"].ToString();
-                data = Convert.ToString(millisecond) ?? "";
+                data = Convert.ToString(millisecond);
 
                 // Generate signature using data and apiSecret
                 signature = getSignature(data, apiSecrete);
@@ -682,7 +682,7 @@ namespace PLCCWebAPI.Services
                             { "channel", channelId },
                             { "txn_ref_number", Logid },
                             { "txn_datetime", Convert.ToInt64(millisecond).ToString() },
-                            { "ip", Convert.ToString(login.userIP) ?? "" },
+                            { "ip", login.userIP ?? "" },
                             { "device_id", Dns.GetHostName() },
                             { "api_version", "1.0.0" }
                         }
@@ -690,8 +690,8 @@ namespace PLCCWebAPI.Services
                     { "detail", new JObject
                         {
                             { "service_id", "58" },
-                            { "entity", Convert.ToString(login.mobileNo) ?? "" },
-                            { "otp_id", Convert.ToString(login.otpId) ?? "" },
+                            { "entity", login.mobileNo ?? "" },
+                            { "otp_id", login.otpId ?? "" },
                             { "otp_val", otp },
                             { "filler1", "" },
                             { "filler2", "" },
@@ -706,19 +706,19 @@ namespace PLCCWebAPI.Services
 
                 ServicePointManager.Expect100Continue = false;
 
-                var webRequest = WebRequest.Create(requestURL + Uri.EscapeDataString(requestData));
+                var webRequest = (HttpWebRequest)WebRequest.Create(requestURL + Uri.EscapeDataString(requestData));
 
                 //Set Custom Header
-                ((HttpWebRequest)webRequest).Headers.Add("source", source);
-                ((HttpWebRequest)webRequest).Headers.Add("ref-number", Logid);
+                webRequest.Headers.Add("source", source);
+                webRequest.Headers.Add("ref-number", Logid);
                 webRequest.Headers.Add("signature", signature);
-                ((HttpWebRequest)webRequest).Headers.Add("timestamp", Convert.ToString(millisecond));
+                webRequest.Headers.Add("timestamp", Convert.ToString(millisecond));
 
                 webRequest.ContentType = "application/json";
-                ((HttpWebRequest)webRequest).Method = "POST";
-                ((HttpWebRequest)webRequest).KeepAlive = true;
+                webRequest.Method = "POST";
+                webRequest.KeepAlive = true;
 
-                var httpResponse = (HttpWebResponse)webRequest.GetResponse();
+                var httpResponse = webRequest.GetResponse();
 
                 using (var streamReader = new StreamReader(httpResponse.GetResponseStream()))
                 {
@@ -744,7 +744,7 @@ namespace PLCCWebAPI.Services
             }
             catch (Exception ex)
             {
-                login.errorDesc = ex.Message.ToString();
+                login.errorDesc = ex.Message;
                 login.errorCode = Constant.ExceptionCode;
                 ErrorLogging.LogErrorToCCDB(ex, "PLCC", MethodBase.GetCurrentMethod().Name, "Request: " + requestData + ",Response: " + responseData, "E", login.userIP);
             }
