@@ -21,8 +21,7 @@ namespace PLCCWebAPI.Controllers
 
             string result = string.Empty;
             DateTime Start = DateTime.Now;
-            CaptchaModel objRes = new CaptchaModel();
-            objRes = GenerateCaptcha.ProcessRequestNew();
+            CaptchaModel objRes = GenerateCaptcha.ProcessRequestNew();
             result = JsonConvert.SerializeObject(objRes);
             // The full serialized captcha goes into the log.
             ErrorLogging.LogAuditToCCDB("PLCC", MethodBase.GetCurrentMethod().Name, "result : " + result, Start, DateTime.Now, Convert.ToString((DateTime.Now - Start).TotalSeconds), "");

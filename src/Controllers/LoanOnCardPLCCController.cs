@@ -24,11 +24,7 @@ namespace PLCCWebAPI.Controllers
 
             key = model.Key;
             string strIP = model.Ip;
-            string PartyId = model.PartyId;
-            string Cardnumber = model.Cardnumber;
-            string Tenure = model.Tenure;
-            string LoanAmount = model.LoanAmount;
-            LoanCardresponse objRetVal = getLoanCardPLCCdetails(strIP, PartyId, Cardnumber, Tenure, LoanAmount);
+            LoanCardresponse objRetVal = getLoanCardPLCCdetails(strIP, model.PartyId, model.Cardnumber, model.Tenure, model.LoanAmount);
             strResponse = JsonConvert.SerializeObject(objRetVal);
 
             ErrorLogging.LogAuditToCCDB("PLCC", MethodBase.GetCurrentMethod().Name, "Response: " + strResponse,

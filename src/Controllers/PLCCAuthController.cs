@@ -16,30 +16,20 @@ namespace PLCCWebAPI.Controllers
         [Route("api/getAuthLogDetails")]
         public AuthLog getAuthLogDetails(AuthLog authLog)
         {
-            var result = getAuthDetails(authLog);
-            return result;
+            return getAuthDetails(authLog);
         }
 
         private AuthLog getAuthDetails(AuthLog authLog)
         {
             try
             {
-                authLog.mobileNo = authLog.mobileNo;
                 if (authLog.partyId == null || authLog.partyId == string.Empty)
                 {
                     authLog.partyId = string.Empty;
                 }
-                else
-                {
-                    authLog.partyId = authLog.partyId;
-                }
                 if (authLog.dateOfBirth == null || authLog.dateOfBirth == string.Empty)
                 {
                     authLog.dateOfBirth = null;
-                }
-                else
-                {
-                    authLog.dateOfBirth = authLog.dateOfBirth;
                 }
 
                 authLog.isActive = true;

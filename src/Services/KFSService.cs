@@ -29,40 +29,23 @@ namespace PLCCWebAPI.Services
             DateTime hitTime = DateTime.Now;
             string request = string.Empty;
             string url = string.Empty;
-            string _crnNumber = string.Empty;
-            string _loanAmount = string.Empty;
-            string _processingFees = string.Empty;
-            string _insuranceCharges = string.Empty;
-            string _otherCharges = string.Empty;
-            string _tenureInMonths = string.Empty;
-            string _emi = string.Empty;
-            string _annualInterestRatePercentage = string.Empty;
             try
             {
                 url = Convert.ToString(ConfigurationManager.AppSettings["PLCCKFSUrl"]);
-                _crnNumber = req.crnNumber;
-                _loanAmount = req.loanAmount;
-                _processingFees = req.processingFees;
-                // Insurance and other charges come from Constant, not from the request, so every
-                // caller sends the same values.
-                _insuranceCharges = Constant.insuranceCharges;
-                _otherCharges = Constant.otherCharges;
-                _tenureInMonths = req.tenureInMonths;
-                _emi = req.emi;
-                _annualInterestRatePercentage = req.annualInterestRatePercentage;
 
                 // Null fields are sent as empty strings, so the provider always receives all eight
-                // keys.
+                // keys. Insurance and other charges come from Constant, not from the request, so
+                // every caller sends the same values.
                 request = JsonConvert.SerializeObject(new
                 {
-                    crnNumber = _crnNumber ?? string.Empty,
-                    loanAmount = _loanAmount ?? string.Empty,
-                    processingFees = _processingFees ?? string.Empty,
-                    insuranceCharges = _insuranceCharges ?? string.Empty,
-                    otherCharges = _otherCharges ?? string.Empty,
-                    tenureInMonths = _tenureInMonths ?? string.Empty,
-                    emi = _emi ?? string.Empty,
-                    annualInterestRatePercentage = _annualInterestRatePercentage ?? string.Empty
+                    crnNumber = req.crnNumber ?? string.Empty,
+                    loanAmount = req.loanAmount ?? string.Empty,
+                    processingFees = req.processingFees ?? string.Empty,
+                    insuranceCharges = Constant.insuranceCharges ?? string.Empty,
+                    otherCharges = Constant.otherCharges ?? string.Empty,
+                    tenureInMonths = req.tenureInMonths ?? string.Empty,
+                    emi = req.emi ?? string.Empty,
+                    annualInterestRatePercentage = req.annualInterestRatePercentage ?? string.Empty
                 });
 
 
@@ -78,8 +61,7 @@ namespace PLCCWebAPI.Services
 
                 httpWebRequest.ContentType = "application/json";
                 httpWebRequest.KeepAlive = true;
-                string dataPost = request;
-                var data = Encoding.UTF8.GetBytes(dataPost);
+                var data = Encoding.UTF8.GetBytes(request);
                 // The length is the UTF-8 byte count rather than the character count, so a
                 // non-ASCII value still matches the body that is sent.
                 httpWebRequest.ContentLength = data.Length;
@@ -93,24 +75,20 @@ namespace PLCCWebAPI.Services
                 using (var httpResponse = httpWebRequest.GetResponse())
                 {
                     var streamHttp = httpResponse.GetResponseStream();
-                    using (StreamReader reader = new StreamReader(httpResponse.GetResponseStream()))
+                    using (var memoryStream = new MemoryStream())
                     {
-                        using (var memoryStream = new MemoryStream())
+                        // The body is copied as raw bytes, not read as text, because the PDF is
+                        // binary and base64 keeps it intact.
+                        streamHttp.CopyTo(memoryStream);
+                        var pdfBytes = memoryStream.ToArray();
+
+                        response.pdfInfo = Convert.ToBase64String(pdfBytes);
+                        // Convert.ToBase64String never returns null, so this branch always runs
+                        // once the copy finishes; an empty body gives "" with flag "N".
+                        if (response.pdfInfo != null)
                         {
-                            // The body is copied as raw bytes, not read as text, because the PDF is
-                            // binary and base64 keeps it intact.
-                            streamHttp.CopyTo(memoryStream);
-                            var pdfBytes = memoryStream.ToArray();
-
-                            response.pdfInfo = Convert.ToBase64String(pdfBytes);
-                            // Convert.ToBase64String never returns null, so this branch always runs
-                            // once the copy finishes; an empty body gives "" with flag "N".
-                            if (response.pdfInfo != null)
-                            {
-                                response.errorFlag = "N";
-                            }
-                        }                       
-
+                            response.errorFlag = "N";
+                        }
                     }
                 }
 
